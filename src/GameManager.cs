@@ -1076,6 +1076,12 @@ public class GameManager : MonoBehaviour
                 sEatSeq.Play();
                 break;
         }
+        // The player's own jump that lands on a cube counts toward the combo and the power bar.
+        if (!isSp && (type == 0 || type == 3))
+        {
+            Combo();
+            PowerUp();
+        }
 
         switch (RLW)
         {
