@@ -622,8 +622,8 @@ public class CoverPanel : BasePanel
             MapSelectPanel.transform.Find("ButtonView").Find("0").Find("Title").transform.GetComponent<Text>().fontSize = MUtilsox.Instance.isLanguageBig5(GameDataManager.gameParam.language) ? 40 : 60;
             MapSelectPanel.transform.Find("ButtonView").Find("1").Find("Title").transform.GetComponent<Text>().fontSize = MUtilsox.Instance.isLanguageBig5(GameDataManager.gameParam.language) ? 40 : 60;
             MapSelectPanel.transform.Find("ButtonView").Find("2").Find("Title").transform.GetComponent<Text>().fontSize = MUtilsox.Instance.isLanguageBig5(GameDataManager.gameParam.language) ? 40 : 60;
-            MapSelectPanel.transform.Find("ButtonView").Find("0").Find("Title").transform.GetComponent<Text>().text = TextDataManager.Instance.TextDict["Scene_Name_2"];
-            MapSelectPanel.transform.Find("ButtonView").Find("1").Find("Title").transform.GetComponent<Text>().text = TextDataManager.Instance.TextDict["Scene_Name_1"];
+            MapSelectPanel.transform.Find("ButtonView").Find("0").Find("Title").transform.GetComponent<Text>().text = TextDataManager.Instance.TextDict["Scene_Name_1"];
+            MapSelectPanel.transform.Find("ButtonView").Find("1").Find("Title").transform.GetComponent<Text>().text = TextDataManager.Instance.TextDict["Scene_Name_2"];
             MapSelectPanel.transform.Find("ButtonView").Find("2").Find("Title").transform.GetComponent<Text>().text = TextDataManager.Instance.TextDict["Scene_Name_3"];
 
             MapSelectPanel.transform.Find("SugerPanel").Find("Tip").GetComponent<Text>().fontSize = MUtilsox.Instance.isLanguageBig5(GameDataManager.gameParam.language) ? 27 : 40;
@@ -1866,9 +1866,9 @@ public class CoverPanel : BasePanel
     public void Click_Level(int index)
     {
         // Map buttons and scene slots are not in the same order. Button 0 maps to scene slot 1,
-        // button 1 to slot 0, and button 2 to slot 2. This matches the titles set in Click_Play,
-        // where button 0 shows "Scene_Name_2" and button 1 shows "Scene_Name_1". Any index outside
-        // 0..2 falls through to slot 0.
+        // button 1 to slot 0, and button 2 to slot 2. ButtonView's children are named by slot,
+        // as in updateScene and Click_Play, so button 0 is the child "1" titled "Scene_Name_2".
+        // Any index outside 0..2 falls through to slot 0.
         int _realIndex = 0;
         if (index == 0)
         {
@@ -1906,9 +1906,8 @@ public class CoverPanel : BasePanel
                 MapSelectPanel.transform.GetComponent<CanvasGroup>().DOKill();
                 MapSelectPanel.transform.GetComponent<CanvasGroup>().DOFade(0, 0.4f).OnComplete(delegate
                 {
-                    // This stores the button index the player clicked, not _realIndex. Whatever
-                    // reads curSenceIndex must apply the same button order.
-                    GameDataManager.gameParam.curSenceIndex = index;
+                    // curSenceIndex holds the scene slot, not the button index.
+                    GameDataManager.gameParam.curSenceIndex = _realIndex;
                     GameManager.get.Click_COVER_PLAY();
                     GetComponent<CanvasGroup>().blocksRaycasts = false;
                     GetComponent<CanvasGroup>().DOFade(0, 0.4f).OnComplete(OnClosePanel);
