@@ -133,6 +133,11 @@ namespace DG.Tweening
         private float end;
         private readonly HashSet<int> fired = new HashSet<int>();
 
+        public Sequence()
+        {
+            ease = Ease.Linear;
+        }
+
         internal override float LoopLength => end;
 
         public Sequence Append(Tween t)
@@ -162,10 +167,29 @@ namespace DG.Tweening
             return this;
         }
 
+        /// <summary>A sequence's delay is an interval before its content, so it comes again on
+        /// each loop.</summary>
+        internal void Prepend(float interval)
+        {
+            for (int i = 0; i < tweens.Count; i++)
+            {
+                tweens[i] = (tweens[i].at + interval, tweens[i].tween);
+            }
+            for (int i = 0; i < callbacks.Count; i++)
+            {
+                callbacks[i] = (callbacks[i].at + interval, callbacks[i].callback);
+            }
+            end += interval;
+        }
+
         protected override void Startup() { }
 
         protected override void Apply(float loopTime, bool backwards)
         {
+            if (ease != Ease.Linear && end > 0)
+            {
+                loopTime = Eases.Evaluate(ease, loopTime / end) * end;
+            }
             foreach (var (at, tween) in tweens.ToArray())
             {
                 if (loopTime >= at && !tween.killed)
@@ -293,7 +317,14 @@ namespace DG.Tweening
     {
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
-            t.delay = delay;
+            if (t is Sequence s)
+            {
+                s.Prepend(delay);
+            }
+            else
+            {
+                t.delay = delay;
+            }
             return t;
         }
 
@@ -401,9 +432,11 @@ namespace DG.Tweening
         public static Tweener DOLocalMoveZ(this Transform t, float endValue, float duration) =>
             Float(t, duration, () => t.localPosition.z, v => t.localPosition = new Vector3(t.localPosition.x, t.localPosition.y, v), endValue);
 
-        /// <summary>Moves along an arc: straight to the end, lifted by jumpPower at each hop's top.</summary>
-        public static Tweener DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration) =>
-            DOTween.Make(t, duration, () =>
+        /// <summary>Moves along an arc: straight to the end, lifted by jumpPower at each hop's top.
+        /// As in DOTween, a sequence.</summary>
+        public static Sequence DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration)
+        {
+            var jump = DOTween.Make(t, duration, () =>
             {
                 Vector3 from = t.position;
                 return p =>
@@ -411,7 +444,11 @@ namespace DG.Tweening
                     float hop = p * Math.Max(numJumps, 1) % 1;
                     t.position = Vector3.LerpUnclamped(from, endValue, p) + new Vector3(0, jumpPower * 4 * hop * (1 - hop), 0);
                 };
-            });
+            }).SetEase(Ease.Linear);
+            var s = DOTween.Sequence().Append(jump);
+            s.target = t;
+            return s;
+        }
 
         public static Tweener DOScale(this Transform t, float endValue, float duration) =>
             Vector(t, duration, () => t.localScale, v => t.localScale = v, Vector3.one * endValue);
