@@ -42,8 +42,12 @@ public class RunTests : GameTest
     {
         Start();
         PlayLevel(1);
+        // Back from the first cube stays on it.
+        Do("key s", "wait 0.5");
+        Assert.Equal(0, Map.CurIndex);
         Lay(1, 3, 3);
         Jump();
+        Assert.Equal(0, Map.MapV4Data[1].w);
         Jump();
         Jump();
         Jump(right: false);
@@ -179,5 +183,45 @@ public class RunTests : GameTest
         Jump();
         Do("wait 1");
         Assert.Equal(1, Map.CurIndex);
+    }
+
+    [Fact]
+    public void TheBellHoldsTheCollapseUntilSantaHasGone()
+    {
+        Start();
+        Param.SceneConfig = "110";
+        PlayLevel(0);
+        Lay(1, 1, 4);
+        Jump();
+        Do("wait 0.8", "click CloseSPItemTip", "wait 1");
+        Assert.True(Scene.Game.IsBell);
+        Do("wait 5");
+        Assert.Equal(0, Map.MapV4Data[0].w);
+
+        Do("wait 5");
+        Assert.False(Scene.Game.IsBell);
+        Assert.Equal(1, Map.MapV4Data[0].w);
+    }
+
+    [Fact]
+    public void TheSeaCoastRevivesByADropOnTheCubeThePlayerFellFrom()
+    {
+        Start();
+        Param.SceneConfig = "101";
+        PlayLevel(2);
+        Param.isFirst = true;
+        Lay(1, 2, 0);
+        Jump();
+        Jump();
+        Do("wait 6");
+        Assert.Equal(1, Map.MapV4Data[2].w);
+        Assert.True(Scene.Game.RelivePanel.activeSelf);
+
+        Do("click FreeRelife", "wait 1");
+        Assert.Equal(2, Map.CurIndex);
+        Assert.Equal(0, Map.MapV4Data[2].w);
+        Assert.Equal(0, Scene.Game.RolerContent.transform.position.y, 1);
+        Do("wait 3");
+        Assert.True(Scene.Game.IsStart);
     }
 }
