@@ -171,6 +171,8 @@ public class RunTests : GameTest
     {
         Start();
         PlayLevel(1);
+        // The collapse is slowed so that it stays behind.
+        Map.DropSpeed = 0.1f;
         Lay(1, 5, 0);
         Lay(3, 3, 2);
         Jump();
@@ -178,11 +180,13 @@ public class RunTests : GameTest
         Jump();
         Do("wait 1");
         Assert.Equal(2, Map.CurIndex);
+        Assert.Equal(0, Map.MapV4Data[2].w);
 
         Lay(3, 3, 2.5f);
         Jump();
         Do("wait 1");
         Assert.Equal(1, Map.CurIndex);
+        Assert.True(Scene.Game.IsStart);
     }
 
     [Fact]
