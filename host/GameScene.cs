@@ -23,7 +23,6 @@ public class GameScene
     public GameManager Game;
     public CoverPanel Cover;
     public OverPanel Over;
-    public MapManager Map;
 
     public static GameScene Build(GameManager.VersionType version)
     {
@@ -33,7 +32,7 @@ public class GameScene
         var prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
 
-        scene.Map = new GameObject("MapManager").AddComponent<MapManager>();
+        new GameObject("MapManager").AddComponent<MapManager>();
         new GameObject("BGManager").AddComponent<BGManager>();
 
         var game = new GameObject("GameManager").AddComponent<GameManager>();

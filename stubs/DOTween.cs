@@ -234,13 +234,6 @@ namespace DG.Tweening
                 return p => setter((int)Math.Round(from + (endValue - from) * p));
             });
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            Make(null, duration, () =>
-            {
-                float from = getter();
-                return p => setter(from + (endValue - from) * p);
-            });
-
         public static int KillAll()
         {
             int count = tweens.Count;
@@ -328,69 +321,39 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
-        {
-            t.loops = loops;
-            t.loopType = loopType;
-            return t;
-        }
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween =>
+            Set(t, x =>
+            {
+                x.loops = loops;
+                x.loopType = loopType;
+            });
 
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            t.ease = ease;
-            return t;
-        }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => Set(t, x => x.ease = ease);
 
         /// <summary>true: the tween runs on unscaled time, unslowed by Time.timeScale.</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            t.unscaled = isIndependentUpdate;
-            return t;
-        }
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween => Set(t, x => x.unscaled = isIndependentUpdate);
 
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStart = action;
-            return t;
-        }
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onStart = action);
 
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onPlay = action;
-            return t;
-        }
+        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onPlay = action);
 
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onUpdate = action;
-            return t;
-        }
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onUpdate = action);
 
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStepComplete = action;
-            return t;
-        }
+        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onStepComplete = action);
 
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onComplete = action;
-            return t;
-        }
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onComplete = action);
 
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            t.playing = false;
-            return t;
-        }
+        public static T Pause<T>(this T t) where T : Tween => Set(t, x => x.playing = false);
 
-        public static T Play<T>(this T t) where T : Tween
-        {
-            t.playing = true;
-            return t;
-        }
+        public static T Play<T>(this T t) where T : Tween => Set(t, x => x.playing = true);
 
         public static void Kill(this Tween t) => t.killed = true;
+
+        private static T Set<T>(T t, Action<Tween> set) where T : Tween
+        {
+            set(t);
+            return t;
+        }
     }
 
     public static class ShortcutExtensions
@@ -417,8 +380,6 @@ namespace DG.Tweening
             }).SetEase(Ease.Linear);
 
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target);
-
-        public static int DOKill(this Material target, bool complete = false) => DOTween.Kill(target);
 
         public static Tweener DOMoveY(this Transform t, float endValue, float duration) =>
             Float(t, duration, () => t.position.y, v => t.position = new Vector3(t.position.x, v, t.position.z), endValue);
