@@ -19,6 +19,8 @@ public class GameScene
     private static readonly string[] GameScreenParts = { "PowerBanner", "PowerBannerBG", "PowerContent", "ComboContent", "MissContent", "FireP" };
     private static readonly string[] Prefabs = { "CoverPref", "VFX_Suger", "VFX_SP", "VFX_Santa", "VFX_Trap", "SugerUI_Pref", "VFX_JSQ" };
     private static readonly string[] StartHidden = { "RelivePanel", "SPItemPanel", "Snow" };
+    // What stands on a cube, by its type in MapManager.MapV4Data (w, floored).
+    private static readonly string[] CubeKinds = { "", " fallen", " trap", " candy", " item", " mushroom" };
 
     public GameManager Game;
     public CoverPanel Cover;
@@ -86,7 +88,7 @@ public class GameScene
         return scene;
     }
 
-    /// <summary>Obeys one typed command: wait S, key NAME, tap X, click METHOD [ARG].</summary>
+    /// <summary>Obeys one typed command: wait S, key NAME, tap X, click METHOD [ARG], look.</summary>
     public void Command(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -110,8 +112,11 @@ public class GameScene
             case "click":
                 Click(words[1], words.Length > 2 ? words[2] : null);
                 break;
+            case "look":
+                Console.WriteLine(Look());
+                break;
             default:
-                throw new ArgumentException("unknown command: " + words[0] + " (wait S, key NAME, tap X, click METHOD [ARG], quit)");
+                throw new ArgumentException("unknown command: " + words[0] + " (wait S, key NAME, tap X, click METHOD [ARG], look, quit)");
         }
     }
 
@@ -132,6 +137,12 @@ public class GameScene
             {
                 continue;
             }
+            var refusal = Refusal(target, method);
+            if (refusal != null)
+            {
+                Console.WriteLine("[refused] " + method + ": " + refusal);
+                return;
+            }
             var parameters = m.GetParameters();
             if (method == "Click_RolerByView")
             {
@@ -144,6 +155,40 @@ public class GameScene
             return;
         }
         throw new ArgumentException("no button handler named " + method);
+    }
+
+    /// <summary>What the engine would draw of the path: the next five cubes, each as the side
+    /// it lies on (L or R, as the keys name them) and what stands on it, then the power bar.</summary>
+    private string Look()
+    {
+        var map = MapManager.get.MapV4Data;
+        var cubes = Enumerable.Range(MapManager.get.CurIndex + 1, 5).Where(i => i < map.Count)
+            .Select(i => (map[i].z > map[i - 1].z ? "L" : "R") + CubeKinds[(int)map[i].w]);
+        return "[path] " + string.Join(", ", cubes) + " | power "
+            + Mathf.RoundToInt(Game.PowerBanner.GetComponent<Image>().fillAmount * 100) + "%";
+    }
+
+    /// <summary>Why the engine would not fire this button now: its screen is not on screen, or
+    /// the code made the button not interactable; null when it would.</summary>
+    private string Refusal(object target, string method)
+    {
+        GameObject screen = target is BasePanel panel ? panel.gameObject
+            : method is "FreeRelife" or "OverSelect" ? Game.RelivePanel
+            : method == "CloseSPItemTip" ? Game.SPItemPanel
+            : null;
+        if (screen != null && !screen.activeInHierarchy)
+        {
+            return screen.name + " is not on screen";
+        }
+        GameObject button = method switch
+        {
+            "Click_Gift" => Cover.GiftButton,
+            "Click_AchievementsButton" => Cover.RankButton,
+            "Click_RemoveAds" => Cover.RemoveAdsButton,
+            "Click_Restore" => Cover.RebuyButton,
+            _ => null
+        };
+        return button != null && !button.GetComponent<Button>().interactable ? button.name + " is not interactable" : null;
     }
 
     private static T Panel<T>(Transform canvas) where T : BasePanel

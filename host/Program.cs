@@ -15,8 +15,7 @@ public static class Program
         {
             switch (args[i])
             {
-                case "--version":
-                    version = Enum.Parse<GameManager.VersionType>(args[i + 1], true);
+                case "--version" when Enum.TryParse(args[i + 1], true, out version) && Enum.IsDefined(version):
                     break;
                 case "--data":
                     Application.persistentDataPath = Path.GetFullPath(args[i + 1]);
