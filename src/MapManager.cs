@@ -159,12 +159,16 @@ public class MapManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Springs the trap on cube index. Returns its kind: 0 knocks one cube back, 1 two.
+    /// Springs the trap on cube index, which is then spent: the cube becomes plain and the trap
+    /// hides when its spring ends. Returns its kind: 0 knocks one cube back, 1 two.
     /// </summary>
     public int TrapEffect(int index)
     {
-        _cubes[index].transform.Find("Item").DOScaleY(2f, 0.1f).SetLoops(2, LoopType.Yoyo);
-        return MapV4Data[index].w > 2 ? 1 : 0;
+        int kind = MapV4Data[index].w > 2 ? 1 : 0;
+        SetType(index, 0);
+        GameObject item = _cubes[index].transform.Find("Item").gameObject;
+        item.transform.DOScaleY(2f, 0.1f).SetLoops(2, LoopType.Yoyo).OnComplete(() => item.SetActive(false));
+        return kind;
     }
 
     public void TrapDestory(int index)

@@ -181,11 +181,15 @@ public class RunTests : GameTest
         Do("wait 1");
         Assert.Equal(2, Map.CurIndex);
         Assert.Equal(0, Map.MapV4Data[2].w);
+        // The trap has sprung and is spent: the next jump lands on its cube.
+        Jump();
+        Assert.Equal(3, Map.CurIndex);
+        Assert.Equal(0, Map.MapV4Data[3].w);
 
-        Lay(3, 3, 2.5f);
+        Lay(4, 4, 2.5f);
         Jump();
         Do("wait 1");
-        Assert.Equal(1, Map.CurIndex);
+        Assert.Equal(2, Map.CurIndex);
         Assert.True(Scene.Game.IsStart);
     }
 
