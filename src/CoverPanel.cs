@@ -1324,9 +1324,8 @@ public class CoverPanel : BasePanel
     {
         GameDataManager.gameParam.hasNewAchievement = false;
         RankButton.transform.Find("Mark").gameObject.SetActive(GameDataManager.gameParam.hasNewAchievement);
-        // The button is disabled while achievements open, and re-enabled 2 seconds later. On iOS
-        // offline and on builds without achievements it stays disabled until initGCR or a panel
-        // reload.
+        // The button is disabled while achievements open, and re-enabled 2 seconds later, or at
+        // once when iOS is offline. On builds without achievements it stays disabled.
         RankButton.transform.GetComponent<Button>().interactable = false;
         playClickSound();
         switch (GameManager.get.curVersionType)
@@ -1343,6 +1342,7 @@ public class CoverPanel : BasePanel
                 else
                 {
                     MessageServerManager.Instance.ShowNotification("", TextDataManager.Instance.TextDict["Message_connect_Failed"]);
+                    RankButton.transform.GetComponent<Button>().interactable = true;
                 }
                 break;
             case GameManager.VersionType.Google:
@@ -1757,7 +1757,7 @@ public class CoverPanel : BasePanel
         // Setting giftTime to zero and storing the current time restarts the countdown.
         // RefGiftTime will then make the button non-interactable again.
         GameDataManager.gameParam.giftTime = 0;
-        GameDataManager.gameParam.curGiftTime = System.DateTime.Now.ToString();
+        GameDataManager.gameParam.curGiftTime = System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture);
         GameDataManager.Instance.writeData();
     }
 
@@ -1812,9 +1812,9 @@ public class CoverPanel : BasePanel
             else
             {
                 // giftTime is the whole number of seconds since the stored claim time. The stored
-                // time comes from DateTime.ToString, and DateTime.Parse reads it back, so both
-                // must use the same culture format. A string that cannot be parsed throws here.
-                GameDataManager.gameParam.giftTime = System.Convert.ToInt32(System.DateTime.Now.Subtract(System.DateTime.Parse(GameDataManager.gameParam.curGiftTime)).TotalSeconds);
+                // time is written and read in the invariant culture, so a change of the device's
+                // locale does not change how it reads. A string that cannot be parsed throws here.
+                GameDataManager.gameParam.giftTime = System.Convert.ToInt32(System.DateTime.Now.Subtract(System.DateTime.Parse(GameDataManager.gameParam.curGiftTime, System.Globalization.CultureInfo.InvariantCulture)).TotalSeconds);
             }
             // If the device clock is set back before the claim time, the difference is negative.
             // It is clamped to zero so the countdown never exceeds the full wait.

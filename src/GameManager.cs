@@ -676,8 +676,9 @@ public class GameManager : MonoBehaviour
                 float shadowAlpha = getShadowP();
                 TargetPos.x = TargetPos.y = TargetPos.z = shadowAlpha * ShadowSizeParam[GameDataManager.gameParam.curRoler];
                 Shadow.transform.localScale = TargetPos;
-                // Fading the character (_Alpha) fades its shadow with it.
-                _tempShadowColor.a = _tempRolerMaterial.GetFloat("_Alpha") * (shadowAlpha * shadowAlpha * ShoadowAlpha) - 0.1f;
+                // Fading the character fades its shadow with it: _Alpha is 0 when the character is
+                // fully visible and 1 when it has faded out.
+                _tempShadowColor.a = (1 - _tempRolerMaterial.GetFloat("_Alpha")) * (shadowAlpha * shadowAlpha * ShoadowAlpha) - 0.1f;
                 // Once the character sinks below -1.5 local Y, as in a fall, the shadow is hidden.
                 if (_curRoler.transform.localPosition.y < -1.5f)
                 {

@@ -50,6 +50,8 @@ public class RunTests : GameTest
         Assert.Equal(0, Map.MapV4Data[1].w);
         Jump();
         Jump();
+        // The shadow of a character in plain sight is seen.
+        Assert.True(Scene.Game.Shadow.GetComponent<MeshRenderer>().material.color.a > 0);
         Jump(right: false);
         Do("wait 2");
 
