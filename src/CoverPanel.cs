@@ -55,7 +55,7 @@ public class CoverPanel : BasePanel
     bool _isShowBuy;//是否在购买只果糖面板
 
     public GameObject RolerTipPanel;//角色切换Tip
-    float _rint = 0;
+    float _refGiftTimer = 0;
     bool _isOpened = false;
 
     bool _isInRolerGift = false;
@@ -95,8 +95,8 @@ public class CoverPanel : BasePanel
     /// </summary>
     public void OnPushPanel(string type)
     {
-        UIPanelType uaaa = (UIPanelType)System.Enum.Parse(typeof(UIPanelType), type);
-        UIManager.Instance.pushPanel(uaaa);
+        UIPanelType panelType = (UIPanelType)System.Enum.Parse(typeof(UIPanelType), type);
+        UIManager.Instance.pushPanel(panelType);
     }
     #endregion
 
@@ -162,13 +162,13 @@ public class CoverPanel : BasePanel
         // finishes its fade.
         if (gameObject.activeSelf && !_isOpened)
         {
-            _rint += Time.deltaTime;
-            if (_rint > 1)
+            _refGiftTimer += Time.deltaTime;
+            if (_refGiftTimer > 1)
             {
                 // The accumulator is reset rather than reduced by 1, so any time past the second
                 // is dropped. The timer does not need this precision because RefGiftTime reads the
                 // clock itself.
-                _rint = 0;
+                _refGiftTimer = 0;
                 RefGiftTime();
             }
         }
