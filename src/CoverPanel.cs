@@ -225,7 +225,7 @@ public class CoverPanel : BasePanel
             GameDataManager.gameParam.isSound = false;
         }
 
-        // State 3 appears to be the character-select state, entered from gameplay. In that case
+        // State 3 is the character-select state, entered from gameplay. In that case
         // the cover skips its fade-in and goes straight to the character selector via
         // Click_RolerButton.
         if (GameManager.get.CurState != 3)
@@ -1160,7 +1160,7 @@ public class CoverPanel : BasePanel
             DOTween.To(() => _nSuger, x => _nSuger = x, GameDataManager.gameParam.curSuger, TweenTime).SetUpdate(true).OnUpdate(delegate
             {
                 Select_SugerInfoPanel.transform.Find("Text").GetComponent<Text>().text = _nSuger.ToString();
-            }); ;
+            });
         }
 
     }
@@ -1179,7 +1179,7 @@ public class CoverPanel : BasePanel
             DOTween.To(() => _nSuger, x => _nSuger = x, GameDataManager.gameParam.curSuger, TweenTime).SetUpdate(true).OnUpdate(delegate
             {
                 MapSelectPanel.transform.Find("SugerPanel").Find("Text").transform.GetComponent<Text>().text = _nSuger.ToString();
-            }); ;
+            });
         }
     }
 
