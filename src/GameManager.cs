@@ -250,7 +250,7 @@ public class GameManager : MonoBehaviour
     Color _tempShadowColor;
     Material _tempShadowMaterial;
     Material _tempRolerMaterial;
-    Sequence _S;
+    Sequence _tipS;
 
     private GameObject _curRoler;
     private GameObject _curCover;
@@ -640,14 +640,14 @@ public class GameManager : MonoBehaviour
             TargetPos.y = 0;
             Shadow.transform.position = TargetPos;
             TargetPos.y = 1;
-            float shadowAlpha = getShadowP_Cover();
+            float shadowSize = getShadowP_Cover();
             // The shadow shrinks with height. For example, at y = 20 with scale 1, getShadowP
             // gives (80 - 30) / 80 * 0.8 = 0.5, so character 0 gets a scale of 0.5 * 12.9 = 6.45.
-            TargetPos.x = TargetPos.y = TargetPos.z = shadowAlpha * ShadowSizeParam[GameDataManager.gameParam.curRoler];
+            TargetPos.x = TargetPos.y = TargetPos.z = shadowSize * ShadowSizeParam[GameDataManager.gameParam.curRoler];
             Shadow.transform.localScale = TargetPos * _coverRoler.transform.parent.transform.localScale.x;
             // Alpha falls off with the square of the size factor. The -0.1 bias makes it fully
             // transparent before the factor reaches 0.
-            _tempShadowColor.a = shadowAlpha * shadowAlpha * ShoadowAlpha - 0.1f;
+            _tempShadowColor.a = shadowSize * shadowSize * ShoadowAlpha - 0.1f;
             _tempShadowMaterial.color = _tempShadowColor;
         }
 
@@ -673,12 +673,12 @@ public class GameManager : MonoBehaviour
                 TargetPos.y = 0;
                 Shadow.transform.position = TargetPos;
                 TargetPos.y = 1;
-                float shadowAlpha = getShadowP();
-                TargetPos.x = TargetPos.y = TargetPos.z = shadowAlpha * ShadowSizeParam[GameDataManager.gameParam.curRoler];
+                float shadowSize = getShadowP();
+                TargetPos.x = TargetPos.y = TargetPos.z = shadowSize * ShadowSizeParam[GameDataManager.gameParam.curRoler];
                 Shadow.transform.localScale = TargetPos;
                 // Fading the character fades its shadow with it: _Alpha is 0 when the character is
                 // fully visible and 1 when it has faded out.
-                _tempShadowColor.a = (1 - _tempRolerMaterial.GetFloat("_Alpha")) * (shadowAlpha * shadowAlpha * ShoadowAlpha) - 0.1f;
+                _tempShadowColor.a = (1 - _tempRolerMaterial.GetFloat("_Alpha")) * (shadowSize * shadowSize * ShoadowAlpha) - 0.1f;
                 // Once the character sinks below -1.5 local Y, as in a fall, the shadow is hidden.
                 if (_curRoler.transform.localPosition.y < -1.5f)
                 {
@@ -696,10 +696,10 @@ public class GameManager : MonoBehaviour
                 if (RolerContent.transform.position.y >= 0)
                 {
                     TargetPos.y = 1;
-                    float shadowAlpha = getShadowP();
-                    TargetPos.x = TargetPos.y = TargetPos.z = shadowAlpha * ShadowSizeParam[GameDataManager.gameParam.curRoler];
+                    float shadowSize = getShadowP();
+                    TargetPos.x = TargetPos.y = TargetPos.z = shadowSize * ShadowSizeParam[GameDataManager.gameParam.curRoler];
                     Shadow.transform.localScale = TargetPos;
-                    _tempShadowColor.a = shadowAlpha * ShoadowAlpha - 0.1f;
+                    _tempShadowColor.a = shadowSize * ShoadowAlpha - 0.1f;
                     if (_curRoler.transform.localPosition.y < -1.5f)
                     {
                         _tempShadowColor.a = 0;
@@ -876,7 +876,7 @@ public class GameManager : MonoBehaviour
                 break;
 
             case 2://发生被击退
-                bool isSkill1 = false;
+                bool isSkillG = false;
                 _isBack = true;
                 nextP.y += 3f;
                 // The trap type sets the bounce-back distance. Type 0 goes 1 tile back; any other
@@ -892,10 +892,10 @@ public class GameManager : MonoBehaviour
                     if (get._curSkill_S == GameDataManager.gameParam.curSenceIndex + 1
                         || get._curSkill_S == 99)
                     {
-                        isSkill1 = true;
+                        isSkillG = true;
                     }
                 }
-                if (isSkill1)
+                if (isSkillG)
                 {
                     backSeq.AppendCallback(() => JumpTo("G", true));
                     // _isBack is cleared by time, not by the end of the sequence, so input comes
@@ -1659,33 +1659,33 @@ public class GameManager : MonoBehaviour
                     TipPanel.transform.Find("Joy_A").Find(rwl).transform.GetComponent<CanvasGroup>().alpha = 1;
 
                     TipPanel.transform.Find("Joy_A").gameObject.SetActive(true);
-                    // Always rebuilds _S. The null branch only decides whether the old one needs
-                    // killing.
-                    if (_S == null)
+                    // Always rebuilds _tipS. The null branch only decides whether the old one
+                    // needs killing.
+                    if (_tipS == null)
                     {
-                        _S = DOTween.Sequence();
+                        _tipS = DOTween.Sequence();
                     }
                     else
                     {
-                        _S.Kill();
+                        _tipS.Kill();
                     }
-                    _S = DOTween.Sequence();
-                    _S.Pause();
-                    _S.SetDelay(0.8f);
+                    _tipS = DOTween.Sequence();
+                    _tipS.Pause();
+                    _tipS.SetDelay(0.8f);
                     if (rwl == "Left")
                     {
-                        _S.Append(TipPanel.transform.Find("Joy_A").Find("Left").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_A").Find("Left").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
                     if (rwl == "Center")
                     {
-                        _S.Append(TipPanel.transform.Find("Joy_A").Find("Center").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_A").Find("Center").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
                     if (rwl == "Right")
                     {
-                        _S.Append(TipPanel.transform.Find("Joy_A").Find("Right").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_A").Find("Right").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
-                    _S.SetLoops(-1);
-                    _S.Play();
+                    _tipS.SetLoops(-1);
+                    _tipS.Play();
                     break;
                 }
 
@@ -1701,34 +1701,34 @@ public class GameManager : MonoBehaviour
                     TipPanel.transform.Find("Joy_B").Find("Right").GetComponent<CanvasGroup>().alpha = deAlpha;
 
                     TipPanel.transform.Find("Joy_B").Find("Center").Find("Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Game_Back"];
-                    if (_S == null)
+                    if (_tipS == null)
                     {
-                        _S = DOTween.Sequence();
+                        _tipS = DOTween.Sequence();
                     }
                     else
                     {
-                        _S.Kill();
+                        _tipS.Kill();
                     }
-                    _S = DOTween.Sequence();
-                    _S.Pause();
-                    _S.SetDelay(0.8f);
+                    _tipS = DOTween.Sequence();
+                    _tipS.Pause();
+                    _tipS.SetDelay(0.8f);
                     if (rwl == "Left")
                     {
                         TipPanel.transform.Find("Joy_B").Find("Left").GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_B").Find("Left").GetComponent<CanvasGroup>().DOFade(0.1f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_B").Find("Left").GetComponent<CanvasGroup>().DOFade(0.1f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
                     if (rwl == "Center")
                     {
                         TipPanel.transform.Find("Joy_B").Find("Center").transform.GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_B").Find("Center").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_B").Find("Center").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
                     if (rwl == "Right")
                     {
                         TipPanel.transform.Find("Joy_B").Find("Right").GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_B").Find("Right").GetComponent<CanvasGroup>().DOFade(0.1f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_B").Find("Right").GetComponent<CanvasGroup>().DOFade(0.1f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
-                    _S.SetLoops(-1);
-                    _S.Play();
+                    _tipS.SetLoops(-1);
+                    _tipS.Play();
                     break;
                 }
 
@@ -1748,34 +1748,34 @@ public class GameManager : MonoBehaviour
 
                     TipPanel.transform.Find("Joy_C").Find("Left").Find("Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Game_Left"];
                     TipPanel.transform.Find("Joy_C").Find("Right").Find("Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Game_Right"];
-                    if (_S == null)
+                    if (_tipS == null)
                     {
-                        _S = DOTween.Sequence();
+                        _tipS = DOTween.Sequence();
                     }
                     else
                     {
-                        _S.Kill();
+                        _tipS.Kill();
                     }
-                    _S = DOTween.Sequence();
-                    _S.Pause();
-                    _S.SetDelay(0.8f);
+                    _tipS = DOTween.Sequence();
+                    _tipS.Pause();
+                    _tipS.SetDelay(0.8f);
                     if (rwl == "Left")
                     {
                         TipPanel.transform.Find("Joy_C").Find("Left").transform.GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_C").Find("Left").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_C").Find("Left").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
                     if (rwl == "Center")
                     {
                         TipPanel.transform.Find("Joy_C").Find("Center").transform.GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_C").Find("Center").DOScale(1.15f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_C").Find("Center").DOScale(1.15f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
                     if (rwl == "Right")
                     {
                         TipPanel.transform.Find("Joy_C").Find("Right").GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_C").Find("Right").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_C").Find("Right").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
-                    _S.SetLoops(-1);
-                    _S.Play();
+                    _tipS.SetLoops(-1);
+                    _tipS.Play();
                     break;
                 }
 
@@ -1794,34 +1794,34 @@ public class GameManager : MonoBehaviour
 
                     TipPanel.transform.Find("Joy_D").Find("Left").Find("Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Game_Left"];
                     TipPanel.transform.Find("Joy_D").Find("Right").Find("Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Game_Right"];
-                    if (_S == null)
+                    if (_tipS == null)
                     {
-                        _S = DOTween.Sequence();
+                        _tipS = DOTween.Sequence();
                     }
                     else
                     {
-                        _S.Kill();
+                        _tipS.Kill();
                     }
-                    _S = DOTween.Sequence();
-                    _S.Pause();
-                    _S.SetDelay(0.8f);
+                    _tipS = DOTween.Sequence();
+                    _tipS.Pause();
+                    _tipS.SetDelay(0.8f);
                     if (rwl == "Left")
                     {
                         TipPanel.transform.Find("Joy_D").Find("Left").GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_D").Find("Left").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_D").Find("Left").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
                     if (rwl == "Center")
                     {
                         TipPanel.transform.Find("Joy_D").Find("Center").GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_D").Find("Center").GetComponent<CanvasGroup>().DOFade(0.1f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_D").Find("Center").GetComponent<CanvasGroup>().DOFade(0.1f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
                     if (rwl == "Right")
                     {
                         TipPanel.transform.Find("Joy_D").Find("Right").GetComponent<CanvasGroup>().alpha = 255f / 255f;
-                        _S.Append(TipPanel.transform.Find("Joy_D").Find("Right").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
+                        _tipS.Append(TipPanel.transform.Find("Joy_D").Find("Right").transform.GetComponent<Image>().DOFade(0.4f, 0.5f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.Linear));
                     }
-                    _S.SetLoops(-1);
-                    _S.Play();
+                    _tipS.SetLoops(-1);
+                    _tipS.Play();
                     break;
                 }
         }
@@ -1835,73 +1835,73 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private bool ShowTips_Guid_Judge(string rwl)
     {
-        bool reletKey = false;
+        bool isKeyAccepted = false;
         switch (inGuid)
         {
             case 0:
-                reletKey = true;
+                isKeyAccepted = true;
                 break;
             case 1:
                 if (rwl == "L")
                 {
                     MapManager.get.ShowCubeTip(inGuid);
-                    reletKey = true;
+                    isKeyAccepted = true;
                     inGuid = 2;
                     ShowTips_Guid_DO_RLW("Right");
                     TipPanel.transform.Find("Start_Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Tip_0"];
                 }
                 else
                 {
-                    reletKey = false;
+                    isKeyAccepted = false;
                 }
                 break;
             case 2:
                 if (rwl == "R")
                 {
                     MapManager.get.ShowCubeTip(inGuid);
-                    reletKey = true;
+                    isKeyAccepted = true;
                     inGuid = 3;
                     ShowTips_Guid_DO_RLW("Center");
                     TipPanel.transform.Find("Start_Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Tip_0"];
                 }
                 else
                 {
-                    reletKey = false;
+                    isKeyAccepted = false;
                 }
                 break;
             case 3:
                 if (rwl == "W")
                 {
                     MapManager.get.ShowCubeTip(inGuid);
-                    reletKey = true;
+                    isKeyAccepted = true;
                     inGuid = 4;
                     ShowTips_Guid_DO_RLW("Right");
                     TipPanel.transform.Find("Start_Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Tip_0"];
                 }
                 else
                 {
-                    reletKey = false;
+                    isKeyAccepted = false;
                 }
                 break;
             case 4:
                 if (rwl == "R")
                 {
                     MapManager.get.ShowCubeTip(inGuid);
-                    reletKey = true;
+                    isKeyAccepted = true;
                     inGuid = 5;
                     ShowTips_Guid_DO_RLW("Left");
                     TipPanel.transform.Find("Start_Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Tip_0"];
                 }
                 else
                 {
-                    reletKey = false;
+                    isKeyAccepted = false;
                 }
                 break;
             case 5:
                 if (rwl == "L")
                 {
                     HideTips();
-                    reletKey = true;
+                    isKeyAccepted = true;
                     inGuid = -1;
                     TipPanel.transform.Find("Start_Text").GetComponent<Text>().text = TextDataManager.Instance.TextDict["Tip_0"];
                     TipPanel.transform.Find("Tip_Cat").GetComponent<Image>().DOFade(1, 0.3f).SetDelay(0.7f).OnComplete(
@@ -1953,15 +1953,15 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    reletKey = false;
+                    isKeyAccepted = false;
                 }
                 break;
             case 6:
                 inGuid = 0;
-                reletKey = true;
+                isKeyAccepted = true;
                 break;
         }
-        return reletKey;
+        return isKeyAccepted;
     }
 
     private void ShowTips_Static()
@@ -2028,10 +2028,10 @@ public class GameManager : MonoBehaviour
     {
         feverUp();
         MapManager.get.HideCubeTip();
-        if (_S != null)
+        if (_tipS != null)
         {
-            _S.Kill();
-            _S = null;
+            _tipS.Kill();
+            _tipS = null;
         }
         switch (GameDataManager.gameParam.joystickType)
         {
