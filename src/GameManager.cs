@@ -2,7 +2,6 @@ using DG.Tweening;
 using SA.CrossPlatform.Analytics;
 using SA.CrossPlatform.UI;
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -1244,7 +1243,7 @@ public class GameManager : MonoBehaviour
             MUtilsox.Instance.DoBeforeTime(MUtilsox.DefTag, JumpSpeed * 1.2f,
                 (int a, int b) =>
                 {
-                    Vector3 targetPos = (Vector3)MapManager.get.MapV4Data[MapManager.get.CurIndex];
+                    Vector3 targetPos = MapManager.get.MapV4Data[MapManager.get.CurIndex];
                     _curRoler.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                     Instantiate(VFX_SP, RolerContent.transform.position, Quaternion.identity, transform);
 
@@ -2197,7 +2196,7 @@ public class GameManager : MonoBehaviour
 
                 GameDataManager.gameParam.maxFly++;
 
-                Vector3 targetP = (Vector3)MapManager.get.MapV4Data[MapManager.get.CurIndex];
+                Vector3 targetP = MapManager.get.MapV4Data[MapManager.get.CurIndex];
                 RolerContent.transform.position = new Vector3(targetP.x, -80f, RolerContent.transform.position.z);
                 _curRoler.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                 fly_Begin(targetP, isSp);
@@ -2730,7 +2729,7 @@ public class GameManager : MonoBehaviour
         }
         // Skill "E" raises the final distance by its percent, rounded up. For example, 41 * 1.07 =
         // 43.87 becomes 44.
-        GameDataManager.gameParam.curDis = Mathf.CeilToInt((float)GameDataManager.gameParam.curDis * addPow);
+        GameDataManager.gameParam.curDis = Mathf.CeilToInt(GameDataManager.gameParam.curDis * addPow);
         UIManager.Instance.pushPanel(UIPanelType.OverPanel);
     }
 
@@ -2749,9 +2748,6 @@ public class GameManager : MonoBehaviour
     public void GetGift(int GiftType = 0)
     {
         GameDataManager.gameParam.gift_time++;
-
-        Dictionary<string, string> map = new Dictionary<string, string>();
-        map.Add("count_gift", GameDataManager.gameParam.gift_time.ToString());
 
         GameObject gb = Instantiate(GiftBox_Pref[GiftType], transform);
         gb.transform.DOScaleY(0.8f, 0.15f).SetDelay(0.8f);
