@@ -236,7 +236,7 @@ public class GameManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Countdown stages start at 0 for cover, 1 while playing, 3 in the select screen and -1 while
+    /// Game states: 0 for the cover, 1 while playing, 3 in the select screen and -1 while
     /// the cover scrolls away into a run. Update and LateUpdate branch only on 0, 1 and -1.
     /// </summary>
     private int _curState;
@@ -307,10 +307,6 @@ public class GameManager : MonoBehaviour
 
     public int inGuid = 0;
 
-    /// <summary>
-    /// Countdown stages start at 0 for cover, 1 while playing, 3 in the select screen and -1 while
-    /// the cover scrolls away into a run. Update and LateUpdate branch only on 0, 1 and -1.
-    /// </summary>
     public GameObject PowerBanner;
     public GameObject PowerBannerBG;
     public GameObject PowerContent;
@@ -568,7 +564,7 @@ public class GameManager : MonoBehaviour
                         _isDown = true;
                         switch (GameDataManager.gameParam.joystickType)
                         {
-                            // Only joystick type 0 is read here. The screen splits into thirds:
+                            // Only joystick type 0 is read here. The screen splits in three:
                             // right quarter jumps R, left quarter jumps L, and the middle jumps
                             // back (W).
                             case 0:
